@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses only the shared window behaviour.
+/// </summary>
+public class CastleWindow : BaseWindow
+{
+
+}
