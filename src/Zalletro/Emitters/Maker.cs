@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zalletro.LevelOption;
 using Zalletro.Managers;
 using Zalletro.Tools;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zalletro.LevelOption;
 using Zalletro.Managers;
 using Zalletro.Tools;
 using Zalletro.Types;

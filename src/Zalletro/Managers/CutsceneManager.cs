@@ -69,8 +69,8 @@ namespace Zalletro.Managers
 
             // Player turning is released before the catch sound so the head is free during the
             // fade.
-            player.Turning.SetHeadTarget(null, false);
-            player.Turning.SetBodyTarget(null, false);
+            player.Turning.SetHeadTarget(default(Vector3?), false);
+            player.Turning.SetBodyTarget(default(Vector3?), false);
 
             yield return Timer.For(2f);
             player.Sound.MakeNoise("Catch");
@@ -84,8 +84,8 @@ namespace Zalletro.Managers
             player.Controller.On = true;
             monster.Controller.On = true;
 
-            monster.Turning.SetHeadTarget(null, true);
-            monster.Turning.SetBodyTarget(null, true);
+            monster.Turning.SetHeadTarget(default(Vector3?), true);
+            monster.Turning.SetBodyTarget(default(Vector3?), true);
             m_Teleport.TeleportDirectByName(player.Hitbox, "Enter");
             // Fades back in over 5 seconds after the teleport; the scene ends only when the fade
             // finishes.

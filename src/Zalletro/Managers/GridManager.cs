@@ -71,6 +71,11 @@ namespace Zalletro.Managers
         [Tooltip("Тестовый поиск пути")]
         private List<Color> m_TestColor = new List<Color>();
 
+        private void Awake()
+        {
+            OnValidate();
+        }
+
         private void OnValidate()
         {
             m_StaticGrid.Clear();

@@ -1,6 +1,5 @@
 using Zalletro.Types;
 using Zalletro.World;
-using Zalletro.World.Cells;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -247,10 +246,10 @@ namespace Zalletro.Tools
                         var cost = result[cell.x, cell.y];
                         // Only non-negative, non-wall cells are open; a negative value means the
                         // cell was already reached and is never overwritten.
-                        if (cost >= 0 && cost < 999)
+                        if (cost >= 0 && cost != 1)
                         {
-                            if (i >= 4 && (result[position.x + order.x, position.y] >= 999
-                                        || result[position.x, position.y + order.y] >= 999))
+                            if (i >= 4 && (result[position.x + order.x, position.y] == 1
+                                        || result[position.x, position.y + order.y] == 1))
                                 continue;
 
                             // Example: from a cell at -3 into a cost-2 cell gives -3 - 2 - 1 = -6.

@@ -340,12 +340,55 @@ namespace Zalletro.Types
     }
 
     /// <summary>
-    /// Holds only storage, a count and clearing; no enqueue or dequeue is defined here.
+    /// Binary min-heap on a list: Dequeue gives the element of the lowest priority.
     /// </summary>
     public class PriorityQueue<TElement, TPriority> where TPriority : System.IComparable<TPriority>
     {
         private readonly List<(TElement element, TPriority priority)> _nodes = new List<(TElement, TPriority)>();
         public int Count => _nodes.Count;
+        public void Enqueue(TElement element, TPriority priority)
+        {
+            _nodes.Add((element, priority));
+
+            // Всплытие к корню
+            int i = _nodes.Count - 1;
+            while (i > 0)
+            {
+                int parent = (i - 1) / 2;
+                if (_nodes[parent].priority.CompareTo(_nodes[i].priority) <= 0)
+                    break;
+
+                (_nodes[parent], _nodes[i]) = (_nodes[i], _nodes[parent]);
+                i = parent;
+            }
+        }
+        public TElement Dequeue()
+        {
+            TElement element = _nodes[0].element;
+
+            int last = _nodes.Count - 1;
+            _nodes[0] = _nodes[last];
+            _nodes.RemoveAt(last);
+
+            // Погружение от корня
+            int i = 0;
+            while (true)
+            {
+                int left = i * 2 + 1;
+                int right = left + 1;
+                if (left >= _nodes.Count)
+                    break;
+
+                int min = right < _nodes.Count && _nodes[right].priority.CompareTo(_nodes[left].priority) < 0 ? right : left;
+                if (_nodes[i].priority.CompareTo(_nodes[min].priority) <= 0)
+                    break;
+
+                (_nodes[min], _nodes[i]) = (_nodes[i], _nodes[min]);
+                i = min;
+            }
+
+            return element;
+        }
         public void Clear()
         {
             _nodes.Clear();

@@ -35,6 +35,12 @@ namespace Zalletro.Controllers.Actions
 
         public override void ExecuteUpdate()
         {
+            if (m_Memory.Target == null) return;
+
+            var route = m_Memory.Target.transform.position - transform.position;
+            route.y = 0;
+
+            m_Movement.MoveToPoint( route );
         }
 
         public override void OnStartAction()
@@ -52,6 +58,11 @@ namespace Zalletro.Controllers.Actions
             // Cancels any pending timed change of mode so it cannot fire after this action has
             // stopped.
             StopChangeMode();
+        }
+
+        public override void OnLostTarget()
+        {
+            StartChangeMode( ChangeDelay );
         }
 
         public void CheckSound()

@@ -94,7 +94,7 @@ namespace Zalletro.Controllers.Actions
 
 						if (EndPoint != null) m_PathFinder.PaveTheWay(EndPoint.Value);
 
-						m_Turning.SetHeadTarget(null, true);
+						m_Turning.SetHeadTarget(default(Vector3?), true);
 						ActionOn = true;
 					}));
 				}
@@ -103,7 +103,7 @@ namespace Zalletro.Controllers.Actions
 					StartCoroutine(Timer.DeferredEvent(5f, () =>
 					{
 						m_Turning.SetBodyTarget(WalkPoint, true);
-						m_Turning.SetHeadTarget(null, true);
+						m_Turning.SetHeadTarget(default(Vector3?), true);
 						ActionOn = true;
 					}));
 				}

@@ -1,0 +1,28 @@
+// Stand-in for Unity's CanvasGroup: keeps its alpha and flags; draws nothing and blocks nothing.
+namespace UnityEngine
+{
+    public sealed class CanvasGroup : Behaviour
+    {
+        [SerializeField] private float m_Alpha = 1f;
+        [SerializeField] private bool m_Interactable = true;
+        [SerializeField] private bool m_BlocksRaycasts = true;
+
+        public float alpha
+        {
+            get => m_Alpha;
+            set => m_Alpha = value;
+        }
+
+        public bool interactable
+        {
+            get => m_Interactable;
+            set => m_Interactable = value;
+        }
+
+        public bool blocksRaycasts
+        {
+            get => m_BlocksRaycasts;
+            set => m_BlocksRaycasts = value;
+        }
+    }
+}
