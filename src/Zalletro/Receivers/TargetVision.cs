@@ -201,6 +201,7 @@ namespace Zalletro.Receivers
                     {
                         m_SelectTarget.EventLost?.Invoke(m_SelectTarget.Last, m_SelectTarget.ParamLost);
                         m_SelectTarget.Last = null;
+                        m_SelectTarget = null;
                     }
 
                     // A target without metadata can match no scope, so it is ignored after the
