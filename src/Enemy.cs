@@ -60,6 +60,7 @@ public class Enemy : MonoBehaviour
             if (Vector3.Distance(Target.transform.position, transform.position) <= Range)
             {
                 Attack();
+                return;
             }
             else
             {
