@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
 
-        public Component GetComponent(System.Type type) => m_GameObject.GetComponent(type);
-
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
 
         public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);

@@ -6,7 +6,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
         Log,
         Exception,
@@ -16,11 +15,7 @@ namespace UnityEngine
     {
         public static void Log(object message) => Application.Write(message, LogType.Log);
 
-        public static void Log(object message, Object context) => Application.Write(message, LogType.Log);
-
         public static void LogWarning(object message) => Application.Write(message, LogType.Warning);
-
-        public static void LogWarning(object message, Object context) => Application.Write(message, LogType.Warning);
 
         public static void LogError(object message) => Application.Write(message, LogType.Error);
 

@@ -41,11 +41,6 @@ namespace UnityEngine
         {
             Host.CancelInvoke(this, methodName);
         }
-
-        public void CancelInvoke()
-        {
-            Host.CancelInvoke(this, null);
-        }
     }
 
     public class YieldInstruction

@@ -17,11 +17,6 @@ namespace UnityEngine
             Host.Destroy(obj, t);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Host.Clone(original, null, false, null, null);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Host.Clone(original, parent, true, null, null);

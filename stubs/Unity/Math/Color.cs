@@ -36,8 +36,6 @@ namespace UnityEngine
         // Unity documents yellow as RGBA(1, 0.92, 0.016, 1), not pure (1, 1, 0).
         public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
         public static Color cyan => new Color(0f, 1f, 1f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
 
         // t is clamped to 0..1.
         public static Color Lerp(Color a, Color b, float t)
@@ -48,21 +46,6 @@ namespace UnityEngine
                 a.g + (b.g - a.g) * t,
                 a.b + (b.b - a.b) * t,
                 a.a + (b.a - a.a) * t);
-        }
-
-        // Approximate: equal when the squared difference of the four channels is below 1e-10.
-        public static bool operator ==(Color lhs, Color rhs)
-        {
-            float dr = lhs.r - rhs.r;
-            float dg = lhs.g - rhs.g;
-            float db = lhs.b - rhs.b;
-            float da = lhs.a - rhs.a;
-            return dr * dr + dg * dg + db * db + da * da < 1e-10f;
-        }
-
-        public static bool operator !=(Color lhs, Color rhs)
-        {
-            return !(lhs == rhs);
         }
 
         // Exact comparison, as Equals is used for hashing.

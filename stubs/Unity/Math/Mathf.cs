@@ -5,26 +5,7 @@ namespace UnityEngine
 {
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-        public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
-        public const float Epsilon = float.Epsilon;
-
         public static float Clamp(float value, float min, float max)
-        {
-            if (value < min)
-            {
-                return min;
-            }
-            if (value > max)
-            {
-                return max;
-            }
-            return value;
-        }
-
-        public static int Clamp(int value, int min, int max)
         {
             if (value < min)
             {
@@ -66,19 +47,9 @@ namespace UnityEngine
             return (float)Math.Pow(f, p);
         }
 
-        public static float Sqrt(float f)
-        {
-            return (float)Math.Sqrt(f);
-        }
-
         public static float Max(float a, float b)
         {
             return a > b ? a : b;
-        }
-
-        public static float Min(float a, float b)
-        {
-            return a < b ? a : b;
         }
 
         public static float Abs(float f)
@@ -110,14 +81,6 @@ namespace UnityEngine
                 delta -= 360f;
             }
             return delta;
-        }
-
-        // True when a and b differ by less than a millionth of the larger magnitude
-        // (or by a few float.Epsilon near zero).
-        public static bool Approximately(float a, float b)
-        {
-            float tolerance = Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-            return Abs(b - a) < tolerance;
         }
     }
 }

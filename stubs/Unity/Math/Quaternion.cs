@@ -170,17 +170,6 @@ namespace UnityEngine
             return point + t * rotation.w + Vector3.Cross(q, t);
         }
 
-        // Equal when the dot product is within 1e-6 of 1 (so q and -q are not equal).
-        public static bool operator ==(Quaternion lhs, Quaternion rhs)
-        {
-            return Dot(lhs, rhs) > 1f - 1e-6f;
-        }
-
-        public static bool operator !=(Quaternion lhs, Quaternion rhs)
-        {
-            return !(lhs == rhs);
-        }
-
         // Exact comparison, as Equals is used for hashing.
         public bool Equals(Quaternion other)
         {

@@ -14,12 +14,6 @@ namespace UnityEngine
             s_Generator = new System.Random(seed);
         }
 
-        // Back to an unseeded generator, as at startup.
-        internal static void Reset()
-        {
-            s_Generator = new System.Random();
-        }
-
         // A float in [0, 1], both ends included.
         public static float value
         {

@@ -16,7 +16,6 @@ namespace UnityEngine
         }
 
         public static Vector2Int zero => new Vector2Int(0, 0);
-        public static Vector2Int one => new Vector2Int(1, 1);
 
         public static float Distance(Vector2Int a, Vector2Int b)
         {
@@ -35,16 +34,6 @@ namespace UnityEngine
             return new Vector2Int(a.x - b.x, a.y - b.y);
         }
 
-        public static Vector2Int operator *(Vector2Int a, int d)
-        {
-            return new Vector2Int(a.x * d, a.y * d);
-        }
-
-        public static Vector2Int operator *(int d, Vector2Int a)
-        {
-            return new Vector2Int(a.x * d, a.y * d);
-        }
-
         public static bool operator ==(Vector2Int a, Vector2Int b)
         {
             return a.x == b.x && a.y == b.y;
@@ -53,11 +42,6 @@ namespace UnityEngine
         public static bool operator !=(Vector2Int a, Vector2Int b)
         {
             return !(a == b);
-        }
-
-        public static implicit operator Vector2(Vector2Int v)
-        {
-            return new Vector2(v.x, v.y);
         }
 
         public bool Equals(Vector2Int other)

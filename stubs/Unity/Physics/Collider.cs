@@ -6,25 +6,13 @@ namespace UnityEngine
     public class Collider : Component
     {
         [SerializeField] private bool m_Enabled = true;
-        [SerializeField] private Vector3 m_Center;
+        [SerializeField] private Vector3 m_Center = default;
         [SerializeField] private float m_Radius = 0.5f;
 
         public bool enabled
         {
             get => m_Enabled;
             set => m_Enabled = value;
-        }
-
-        public Vector3 center
-        {
-            get => m_Center;
-            set => m_Center = value;
-        }
-
-        public float radius
-        {
-            get => m_Radius;
-            set => m_Radius = value;
         }
 
         // The point of the sphere nearest to position; position itself when it is inside.

@@ -29,7 +29,7 @@ namespace UnityEngine
                 }
                 if (RaySphere(origin, unit, collider.WorldCenter, collider.WorldRadius, out float distance) && distance <= maxDistance)
                 {
-                    results[count] = new RaycastHit(collider, distance, origin + unit * distance);
+                    results[count] = new RaycastHit(collider, distance);
                     count++;
                 }
             }

@@ -1,7 +1,0 @@
-// Stand-in for Unity's MeshRenderer: a Renderer that draws nothing.
-namespace UnityEngine
-{
-    public class MeshRenderer : Renderer
-    {
-    }
-}
