@@ -403,13 +403,14 @@ public class WorldMakerTests : WorldScene
 
 public class WorldCutsceneTests : WorldScene
 {
-    private static T Character<T>(GameObject root, string name, Vector3 position, float yaw, Noise noise) where T : BaseController
+    private static T Character<T>(GameObject go, float yaw, Noise noise) where T : BaseController
     {
-        T controller = Put<T>(root, name, position, typeof(AudioSource), typeof(T));
-        controller.GetComponent<Turning>().Head = Put<Transform>(controller.gameObject, "Head", position + new Vector3(0, 1.6f, 0));
-        controller.HitBox = Put<BaseTarget>(controller.gameObject, "Hitbox", position);
-        controller.transform.rotation = Quaternion.Euler(0, yaw, 0);
-        controller.Sound = controller.gameObject.AddComponent<Noisy>();
+        go.AddComponent<AudioSource>();
+        T controller = go.AddComponent<T>();
+        go.transform.rotation = Quaternion.Euler(0, yaw, 0);
+        controller.GetComponent<Turning>().Head = Put<Transform>(go, "Head", go.transform.position + new Vector3(0, 1.6f, 0));
+        controller.HitBox = Put<BaseTarget>(go, "Hitbox", go.transform.position);
+        controller.Sound = go.AddComponent<Noisy>();
         controller.Sound.Noises = new[] { noise };
         controller.On = true;
         return controller;
@@ -420,18 +421,29 @@ public class WorldCutsceneTests : WorldScene
     {
         GameObject root = Root();
         AudioClip prowl = Clip("Prowl"), caught = Clip("Caught");
-        Hero player = Character<Hero>(root, "Player", Vector3.zero, 90f, new Noise { Name = "Catch", Audio = new[] { caught } });
-        Brain monster = Character<Brain>(root, "Monster", new Vector3(0, 0, 6), 150f, new Noise { Name = "Prowler-4", Audio = new[] { prowl } });
+        Hero player = Character<Hero>(Put<Transform>(root, "Player", Vector3.zero).gameObject, 90f, new Noise { Name = "Catch", Audio = new[] { caught } });
         Journal journal = Put<Journal>(root, "GameMaster", Vector3.zero);
-        journal.Records = new[] { new JournalRecord { Name = "Player", GameObject = player.gameObject }, new JournalRecord { Name = "Monster", GameObject = monster.gameObject } };
+        journal.Records = new[] { new JournalRecord { Name = "Player", GameObject = player.gameObject } };
         Teleport teleport = journal.gameObject.AddComponent<Teleport>();
         teleport.Points = new[] { new TeleportPoint { Name = "Enter", Point = Put<Transform>(root, "Enter", new Vector3(10, 0, 10)) } };
+        // The monster comes from the maze south of the player, which writes it to the journal.
+        MazeManager maze = Put<MazeManager>(root, "Maze", new Vector3(-12, 0, -44));
+        maze.MazeSize = new Vector2Int(7, 7);
+        maze.Gate = new Vector2Int(3, 0);
+        maze.Seed = 3;
+        maze.Walls = Put<Transform>(root, "Walls", Vector3.zero);
+        GameObject monsterPrefab = Host.Prefab("Monster");
+        Character<Brain>(monsterPrefab, 0f, new Noise { Name = "Prowler-4", Audio = new[] { prowl } });
+        maze.DeadendRules = new[] { new GeretarionRule { On = true, Prefub = monsterPrefab, Count = new Vector2Int(1, 2), RecordName = "Monster" } };
+        maze.RecordEvent.AddListener(journal.WriteRecord);
         MenuManager menu = Put<MenuManager>(root, "MenuMaster", Vector3.zero, typeof(PlayerInput));
         menu.GUI.Fade = menu.gameObject.AddComponent<CanvasGroup>();
         CutsceneManager cutscene = Put<CutsceneManager>(root, "Cutscene", Vector3.zero);
         cutscene.GameMaster = journal.gameObject;
         cutscene.MenuMaster = menu.gameObject;
         root.SetActive(true);
+        maze.MakeMaze();
+        Brain monster = maze.transform.GetChild(0).GetComponent<Brain>();
         Host.Frame();
 
         cutscene.StartCutscene(null, "");
@@ -445,7 +457,9 @@ public class WorldCutsceneTests : WorldScene
 
         Host.Run(2.1f);
         Assert.Same(caught, playerVoice.LastOneShotClip);
-        Assert.True(Vector3.Dot(monster.transform.forward, Vector3.back) > 0.999f);
+        Vector3 toPlayer = player.transform.position - monster.transform.position;
+        toPlayer.y = 0;
+        Assert.True(Vector3.Dot(monster.transform.forward, toPlayer.normalized) > 0.999f);
         Host.Run(0.2f);
         Assert.Equal(1f, menu.GUI.Fade.alpha);
         Assert.False(player.On || monster.On);
