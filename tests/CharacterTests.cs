@@ -89,14 +89,13 @@ public class CharacterTests : SceneTest
         return brain;
     }
 
-    /// <summary>A grid on the ground: its start point lies flat, so the grid's y runs along the world's z.</summary>
+    /// <summary>A grid on the ground: its y runs along the world's z.</summary>
     static GridManager Grid(GameObject root, params BaseBuilding[] buildings)
     {
         GridManager grid = Make<GridManager>(root, "Grid");
         grid.GridSize = new Vector2Int(8, 8);
         grid.modeXZ = true;
         grid.StartPosition = Point(root, "GridStart", Vector3.zero);
-        grid.StartPosition.rotation = Quaternion.Euler(90, 0, 0);
         grid.StaticBuilding = buildings;
         return grid;
     }
@@ -106,6 +105,16 @@ public class CharacterTests : SceneTest
         BaseBuilding building = Make<BaseBuilding>(root, "Building");
         building.EntryPoint = Point(root, "Entry", entry);
         return building;
+    }
+
+    /// <summary>A Brain that watches in Sloth, chases in Wrath and then goes to the given mode.</summary>
+    static Brain Chaser(GameObject root, ActionMode after, float delay)
+    {
+        Brain brain = Controller<Brain>(root, ActionMode.Sloth, Rule(ActionMode.Sloth, ActionMode.Wrath), Rule(ActionMode.Wrath, after));
+        ActionInteract watch = Act<ActionInteract>(brain, ActionMode.Sloth);
+        watch.FindTarget = new[] { Proceed<TargetProceed>(ActionMode.Sloth, "Target/Lived", brain.ExecuteEnd) };
+        Act<ActionChase>(brain, ActionMode.Wrath).ChangeDelay = delay;
+        return brain;
     }
 
     static AudioClip Clip(string name, int seconds) => AudioClip.Create(name, seconds * 100, 1, 100, false);
@@ -362,11 +371,7 @@ public class CharacterTests : SceneTest
     public void CharacterChaseSprintsToTheTargetAndChangesModeAfterLosingIt()
     {
         GameObject root = Root();
-        Brain brain = Controller<Brain>(root, ActionMode.Sloth, Rule(ActionMode.Sloth, ActionMode.Wrath), Rule(ActionMode.Wrath, ActionMode.Sloth));
-        ActionInteract watch = Act<ActionInteract>(brain, ActionMode.Sloth);
-        watch.FindTarget = new[] { Proceed<TargetProceed>(ActionMode.Sloth, "Target/Lived", brain.ExecuteEnd) };
-        ActionChase chase = Act<ActionChase>(brain, ActionMode.Wrath);
-        chase.ChangeDelay = 1f;
+        Brain brain = Chaser(root, ActionMode.Sloth, 1f);
         Turning turning = brain.GetComponent<Turning>();
         int sprints = 0;
         brain.GetComponent<Movement>().StepEvents.SprintEvent.AddListener(() => sprints++);
@@ -387,6 +392,26 @@ public class CharacterTests : SceneTest
         Assert.Equal(ActionMode.Wrath, brain.CurrentMode);
         Host.Run(0.2f);
         Assert.Equal((ActionMode.Sloth, 20f), (brain.CurrentMode, turning.BodyRotationSpeed));
+    }
+
+    [Fact]
+    public void CharacterChaseLeavesItsCharacterStandingOnceItStops()
+    {
+        GameObject root = Root();
+        Brain hound = Chaser(root, ActionMode.Greed, 0.8f);
+        BaseTarget hare = Tagged<BaseTarget>(root, "Hare", "Target/Lived/Hare", new Vector3(0, 0, 20));
+        root.SetActive(true);
+        Host.Frame();
+
+        hound.FindTarget(hare, "");
+        Host.Run(0.5f);
+        hound.LostTarget(hare, "");
+        Host.Run(1f);
+        Vector3 stop = hound.transform.position;
+        Host.Run(1f);
+
+        Assert.True(stop.z > 1f);
+        Assert.Equal((ActionMode.Greed, stop), (hound.CurrentMode, hound.transform.position));
     }
 
     [Fact]
@@ -514,6 +539,26 @@ public class CharacterTests : SceneTest
         Host.Run(2.5f);
 
         Assert.Equal(new[] { "shared", "shared", "shared" }, fired);
+    }
+
+    [Fact]
+    public void CharacterRepeaterInTwoModesKeepsOnlyTheNewModesScheduleAfterAChange()
+    {
+        GameObject root = Root();
+        Robot robot = Controller<Robot>(root, ActionMode.Gluttony, Rule(ActionMode.Gluttony, ActionMode.Greed));
+        ActionRepeater repeater = Act<ActionRepeater>(robot, ActionMode.Gluttony | ActionMode.Greed);
+        List<string> fired = new();
+        repeater.RepeatRules = new[] { Repeat(ActionMode.Gluttony, true, 0.6f, 1.5f, 0f, () => fired.Add("ring")), Repeat(ActionMode.Greed, true, 0.25f, 0.7f, 0f, () => fired.Add("chime")) };
+        root.SetActive(true);
+        Host.Run(3.5f);
+        Assert.Equal(new[] { "ring", "ring" }, fired);
+
+        robot.ExecuteEnd();
+        fired.Clear();
+        // Chimes at 0.25, 0.95, 1.65 and 2.35 s after the change.
+        Host.Run(2.5f);
+
+        Assert.Equal(new[] { "chime", "chime", "chime", "chime" }, fired);
     }
 
     static Hero MakePlayer(GameObject root, out InputActionAsset input)

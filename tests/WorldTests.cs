@@ -515,6 +515,20 @@ public class WorldPathTests : WorldScene
     }
 
     [Fact]
+    public void GridManagerPavesTheWayThroughTheCentresOfItsOwnCells()
+    {
+        GameObject root = Root();
+        GridManager flat = Put<GridManager>(root, "Flat", new Vector3(10, 0, 20));
+        flat.CellSize = 2;
+        flat.modeXZ = true;
+        GridManager upright = Put<GridManager>(root, "Upright", new Vector3(5, -3, 0));
+        root.SetActive(true);
+
+        Assert.Equal(new[] { new Vector3(11, 0, 21), new Vector3(11, 0, 25) }, flat.PaveTheWay(new Vector3(10.2f, 0, 20.2f), new Vector3(11.9f, 0, 25.9f)));
+        Assert.Equal(new[] { new Vector3(5.5f, -2.5f, 0), new Vector3(8.5f, -2.5f, 0) }, upright.PaveTheWay(new Vector3(5.2f, -2.8f, 0), new Vector3(8.9f, -2.1f, 0)));
+    }
+
+    [Fact]
     public void FindPathGoesRoundWallsWithoutCuttingCornersTakesCheapCellsAndGivesNothingWithoutAWay()
     {
         int[,] corner = Grid(999, "1#1", "111");

@@ -331,8 +331,9 @@ namespace Zalletro.Managers
         {
             Vector2Int start = WorldToGrid(startPos);
             Vector2Int target = WorldToGrid(targetPos);
-            return PathTools.OptimizePath(PathTools.ConvertPoses(PathTools.FindPath(m_Grid, start, target),
-                (int)CellSize, StartPosition), true);
+            List<Vector3> way = new List<Vector3>();
+            foreach (Vector2Int cell in PathTools.FindPath(m_Grid, start, target)) way.Add(GridToWorld(cell.x, cell.y));
+            return PathTools.OptimizePath(way, true);
         }
     }
 }

@@ -54,6 +54,7 @@ namespace Zalletro.Controllers.Actions
         public override void OnStopAction()
         {
             m_Movement.SetSpeed( StepsType.Walk );
+            m_Movement.SetDirection( Vector3.zero );
             m_Turning.BodyRotationSpeed = m_Turning.BaseBodyRotationSpeed;
             // Cancels any pending timed change of mode so it cannot fire after this action has
             // stopped.

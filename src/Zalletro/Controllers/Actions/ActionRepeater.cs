@@ -77,8 +77,7 @@ namespace Zalletro.Controllers.Actions
 
 				if (newRule.StartInterval > 0f)
 				{
-					// This timer is not stored; stopping only nulls the rule, and the callback
-					// then exits on the null check.
+					// The timer is this component's coroutine: stopping the action ends it.
 					StartCoroutine(Timer.DeferredEvent(newRule.StartInterval, () => { Repeate(); }));
 
 					return;
@@ -91,6 +90,7 @@ namespace Zalletro.Controllers.Actions
 		{
 			// Сбрасываем ссылку, чтобы корутина Repeate() узнала, что она устарела
 			m_ActiveRepeat = null;
+			StopAllCoroutines();
 		}
 		#endregion
 
