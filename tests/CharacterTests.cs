@@ -561,6 +561,30 @@ public class CharacterTests : SceneTest
         Assert.Equal(new[] { "chime", "chime", "chime", "chime" }, fired);
     }
 
+    [Fact]
+    public void CharacterRepeaterWhoseRuleChangesTheModeLeavesOnlyTheNewModesSchedule()
+    {
+        GameObject root = Root();
+        Robot robot = Controller<Robot>(root, ActionMode.Gluttony, Rule(ActionMode.Gluttony, ActionMode.Greed), Rule(ActionMode.Greed, ActionMode.None));
+        robot.LoopInterval = 0f;
+        ActionRepeater repeater = Act<ActionRepeater>(robot, ActionMode.Gluttony | ActionMode.Greed);
+        int chimes = 0;
+        repeater.RepeatRules = new[]
+        {
+            Repeat(ActionMode.Gluttony, true, 0.5f, 1f, 0f, robot.ExecuteEnd),
+            Repeat(ActionMode.Greed, true, 0.25f, 0.7f, 0f, () => { if (++chimes == 6) robot.ExecuteEnd(); }),
+        };
+        root.SetActive(true);
+        Host.Run(3f);
+        // The ring at 0.5 s: chimes 0.25, 0.95, 1.65 and 2.35 s after it.
+        Assert.Equal(4, chimes);
+
+        Host.Run(5f);
+        Assert.Equal(6, chimes);
+        Assert.Equal(ActionMode.None, robot.CurrentMode);
+        Assert.DoesNotContain(Logs, l => l.Contains("Exception"));
+    }
+
     static Hero MakePlayer(GameObject root, out InputActionAsset input)
     {
         Hero player = Controller<Hero>(root, ActionMode.None);

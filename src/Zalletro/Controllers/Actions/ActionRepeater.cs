@@ -100,9 +100,6 @@ namespace Zalletro.Controllers.Actions
 			// Если активного правила нет (например, сработал OnStopAction) - прерываем цикл
 			if (m_ActiveRepeat == null || !m_ActiveRepeat.On) return;
 
-			// Выполняем действие напрямую
-			m_ActiveRepeat.EventAction?.Invoke();
-
 			// Example: loop 60 with delay (0, 10) fires every 60 to 70 s.
 			float nextInterval = m_ActiveRepeat.LoopInterval;
 
@@ -111,6 +108,9 @@ namespace Zalletro.Controllers.Actions
 
 			// Запускаем следующую итерацию корутины
 			StartCoroutine(Timer.DeferredEvent(nextInterval, () => { Repeate(); }));
+
+			// Выполняем действие напрямую
+			m_ActiveRepeat.EventAction?.Invoke();
 		}
 		#endregion
 	}
