@@ -143,8 +143,11 @@ public class Enemy : MonoBehaviour
         }
         HitEvent?.Invoke();
         StopOn = true;
-        // A new pause starts without stopping any earlier one, so an older timer may clear StopOn
-        // first.
+        // A new pause replaces any earlier one, so no older timer clears StopOn first.
+        if (FullCoroutine != null)
+        {
+            StopCoroutine(FullCoroutine);
+        }
         FullCoroutine = StartCoroutine(DeferredEvent(FullAttackDelay, () =>
         {
             StopOn = false;

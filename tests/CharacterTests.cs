@@ -376,6 +376,7 @@ public class CharacterTests : SceneTest
         int sprints = 0;
         brain.GetComponent<Movement>().StepEvents.SprintEvent.AddListener(() => sprints++);
         BaseTarget player = Tagged<BaseTarget>(root, "Player", "Target/Lived/Player", new Vector3(6, 0, 6));
+        BaseTarget cat = Tagged<BaseTarget>(root, "Cat", "Target/Lived/Cat", new Vector3(-6, 0, 2));
         root.SetActive(true);
         Host.Frame();
 
@@ -385,6 +386,12 @@ public class CharacterTests : SceneTest
         Host.Run(1.6f);
         Assert.InRange(Distance(brain, player.transform), 0f, 0.5f);
         Assert.True(sprints > 0);
+
+        // A cat seen before the player again leaves: the player stays the target.
+        brain.FindTarget(cat, "");
+        brain.FindTarget(player, "");
+        brain.LostTarget(cat, "");
+        Assert.Same(player, brain.Memory.Target);
 
         brain.LostTarget(player, "");
         Assert.Equal(new Vector3(6, 0, 6), brain.Memory.LastKnown);

@@ -496,6 +496,8 @@ public class WorldPathTests : WorldScene
         GridManager grid = Put<GridManager>(root, "Grid", Vector3.zero);
         grid.GridSize = new Vector2Int(5, 5);
         Transform walls = Put<Transform>(root, "Walls", Vector3.zero);
+        // A stone beyond the grid's edge takes no cell.
+        Put<BaseObstacle>(walls.gameObject, "Stone", new Vector3(-1.5f, 6.5f, 0));
         for (int y = 0; y < 4; y++)
             Put<BaseObstacle>(walls.gameObject, "Wall", new Vector3(2.5f, y + 0.5f, 0));
         grid.StaticObstacles = new[] { walls };

@@ -233,11 +233,12 @@ namespace Zalletro.Controllers
         }
         
         /// <summary>
-        /// Memory.Target must be set before this call; a null target throws. LastKnown stores a
-        /// local, not world, position.
+        /// Only the loss of Memory.Target counts; with none remembered a null target throws.
+        /// LastKnown stores a local, not world, position.
         /// </summary>
         public virtual void LostTarget(BaseTarget target, string param)
         {
+            if (target != Memory.Target) return;
             Memory.LastKnown = Memory.Target.transform.localPosition;
             Memory.Target = null;
             

@@ -50,11 +50,12 @@ namespace Zalletro.Emitters
         }
 
         /// <summary>
-        /// Clearing drops cooldown entries, but the pending timers are already stopped with this
-        /// behaviour, so sounds become available again immediately after re-enabling.
+        /// Clearing drops cooldown entries and their pending timers stop, so sounds become
+        /// available again immediately after re-enabling.
         /// </summary>
         private void OnDisable()
         {
+            StopAllCoroutines();
             m_SoundAvailable.Clear();
             m_TriggerAvailable.Clear();
         }

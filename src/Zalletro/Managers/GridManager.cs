@@ -119,10 +119,11 @@ namespace Zalletro.Managers
 
             m_TestPath.Clear();
             m_TestColor.Clear();
-            if (StaticBuilding.Length != 0 || StaticObstacles.Length != 0)
+            if (StaticBuilding.Length != 0 || StaticObstacles_demo.Length != 0 || StaticObstacles.Length != 0)
             {
                 foreach (var cell in m_StaticGrid)
                 {
+                    if (cell.Key.Item1 < 0 || cell.Key.Item1 >= GridSize.x || cell.Key.Item2 < 0 || cell.Key.Item2 >= GridSize.y) continue;
                     if (cell.Value.Item1 == 3)
                     {
                         m_Grid[cell.Key.Item1, cell.Key.Item2] = cell.Value.Item2;
@@ -138,7 +139,7 @@ namespace Zalletro.Managers
                     Vector2Int start = WorldToGrid(StartPos.position);
                     Vector2Int target = WorldToGrid(TargetPos.position);
                     m_TestPath = PathTools.FindPath(m_Grid, start, target);
-                    m_TestPath2 = PathTools.ConvertPoses(m_TestPath, (int)CellSize, StartPosition);
+                    m_TestPath2 = m_TestPath.ConvertAll(cell => GridToWorld(cell.x, cell.y));
                     m_TestPath2 = PathTools.OptimizePath(m_TestPath2, modeXZ);
                 }
             }

@@ -81,6 +81,7 @@ namespace Zalletro.Receivers
                 Gizmos.color = GizmoLineColor;
                 Gizmos.DrawLine(start, end);
 
+                Gizmos.color = GizmoPointColor;
                 foreach (TargetDetect scope in ListeningTargets)
                     Gizmos.DrawSphere(start + origin.forward * (scope.Range - headPosition), headPosition);
 

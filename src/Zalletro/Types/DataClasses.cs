@@ -474,11 +474,10 @@ namespace Zalletro.Types
                     m_Items.RemoveAt(i);
                     totalWeight -= weight;
 
-                    // An excluded position is dropped from the queue and a new pick is made; the
-                    // retry passes no exclusion, so a duplicate of that position can still be
-                    // returned.
+                    // An excluded position is dropped from the queue and a new pick is made with
+                    // the same exclusion, so a duplicate of that position is dropped too.
                     if (exclude.HasValue && pos == exclude)
-                        return PullNext();
+                        return PullNext(exclude);
 
                     return pos;
                 }
